@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Resources;
@@ -103,7 +104,7 @@ namespace MaxTo
         private static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             Exception ex = e.ExceptionObject as Exception;
-            string fogbugzURL = "https://bugs.example/scoutSubmit.asp";
+            string fogbugzURL = ConfigurationManager.AppSettings["FogBugzURL"];
             string fogbugzUser = "Crash Reporter"; // Fogbugz email for the Scout user
             string project = "MaxTo"; // Fogbugz project
             string area = "Automated crash reports"; // Fogbugz area
