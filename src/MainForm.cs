@@ -56,7 +56,6 @@ namespace MaxTo
             form.StartPosition = FormStartPosition.Manual;
             form.ShowInTaskbar = false;
             form.Bounds = screen.WorkingArea;
-            form.ContextMenuStrip = menu;
             SplitContainerButtons root = new SplitContainerButtons();
             root.Screen = screen;
             root.ContextMenuStrip = menu;
