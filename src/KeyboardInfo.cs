@@ -21,8 +21,8 @@ namespace MaxTo
             short keyState = KeyboardInfo.GetKeyState((int) key);
             int low = KeyboardInfo.Low(keyState);
             int high = KeyboardInfo.High(keyState);
-            // Low keeps all 16 low bits, so toggled is true only when the value is exactly 1.
-            bool toggled = low == 1;
+            // Low keeps all 16 low bits, of which only the lowest means toggled.
+            bool toggled = (low & 1) == 1;
             bool pressed = high == 1;
 
             return new KeyStateInfo(key, pressed, toggled);

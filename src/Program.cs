@@ -41,8 +41,8 @@ namespace MaxTo
                         StartHidden = true;
                         break;
                     case "--terminate":
-                        // Send exit to all running MaxTo instances
-                        Process[] running = Process.GetProcessesByName("MaxTo");
+                        // Send exit to all running MaxTo instances but this one
+                        Process[] running = Array.FindAll(Process.GetProcessesByName("MaxTo"), p => p.Id != Process.GetCurrentProcess().Id);
                         if (running.Length > 0)
                         {
                             // This kinda sux
