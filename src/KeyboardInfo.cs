@@ -38,7 +38,7 @@ namespace MaxTo
                 
         private static int Low(int keyState)
         {
-            return keyState & (int) ushort.MaxValue;
+            return keyState & ushort.MaxValue;
         }
     }
 
