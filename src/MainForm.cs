@@ -111,7 +111,7 @@ namespace MaxTo
             primary.IsSplit = false;
             foreach (ISplitRectangle monitor in monitors)
                 monitor.IsSplit = false;
-            SplitterSerializer.Load(profile.Save(), primary, monitors);
+            SplitterSerializer.Load(profile.Regions, primary, monitors);
         }
 
         private void DeleteProfile(object sender, EventArgs e)

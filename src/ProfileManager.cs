@@ -76,8 +76,6 @@ namespace MaxTo
 
         public void Save()
         {
-            List<XmlDocument> docs = new List<XmlDocument>();
-
             XmlDocument doc = new XmlDocument();
             // Setup document
             doc.AppendChild(doc.CreateNode(XmlNodeType.XmlDeclaration, "", ""));
@@ -86,7 +84,6 @@ namespace MaxTo
 
             foreach(ScreenProfile sp in profiles)
             {
-                docs.Add(sp.Save());
                 root.AppendChild(sp.SaveElement(doc));
             }
 

@@ -29,9 +29,9 @@ namespace MaxTo
             this.regions = regions;
         }
 
-        public XmlDocument Save()
+        public XmlDocument Regions
         {
-            return regions;
+            get { return regions; }
         }
 
         public XmlElement SaveElement(XmlDocument doc)

@@ -34,7 +34,7 @@ namespace MaxTo.Tests
             ScreenProfile loaded = manager.FromGuid(work.Guid);
             Assert.Equal("Work", loaded.Name);
             SplitContainerButtons applied = RegionTests.Root();
-            SplitterSerializer.Load(loaded.Save(), applied, new List<ISplitRectangle>());
+            SplitterSerializer.Load(loaded.Regions, applied, new List<ISplitRectangle>());
             Assert.Equal("(Vertical 300 leaf leaf)", RegionTests.Describe(applied));
             Assert.Null(manager.FromGuid(Guid.NewGuid()));
 
