@@ -80,7 +80,7 @@ namespace MaxTo
         /// </summary>
         private static Boolean IsRunning()
         {
-            string executableName = System.Diagnostics.Process.GetCurrentProcess().MainModule.ModuleName;
+            string executableName = Process.GetCurrentProcess().MainModule.ModuleName;
             string name = Path.GetFileNameWithoutExtension(executableName);
 
             Process[] runningInstances = Process.GetProcessesByName(name);
@@ -122,7 +122,7 @@ namespace MaxTo
             }
             if (c.Restart)
             {
-                System.Windows.Forms.Application.Restart();
+                Application.Restart();
             }
         }
 
